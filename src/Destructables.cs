@@ -1,0 +1,133 @@
+using System.Runtime.CompilerServices;
+using Mirror;
+using Mirror.RemoteCalls;
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// A breakable object: any player in its trigger can press Fire1 to ask the server to break it,
+/// after which every client marks it used and stops reacting.
+/// </summary>
+public class Destructables : NetworkBehaviour
+{
+	[UnityEngine.SerializeField]
+	private UnityEvent onEnter = new UnityEvent();
+
+	[UnityEngine.SerializeField]
+	private UnityEvent onExit = new UnityEvent();
+
+	[UnityEngine.SerializeField]
+	private UnityEvent onInteract = new UnityEvent();
+
+	private bool hasBeedUsed;
+
+	private bool canInteract;
+
+	/// <summary>
+	/// requiresAuthority is false so either player, not just the object's owner, can send this
+	/// command.
+	/// </summary>
+	[Command(requiresAuthority = false)]
+	private void Interact()
+	{
+		global::Mirror.PooledNetworkWriter writer = global::Mirror.NetworkWriterPool.GetWriter();
+		base.SendCommandInternal(typeof(global::Destructables), "Interact", writer, 0, false);
+		global::Mirror.NetworkWriterPool.Recycle(writer);
+	}
+
+	[ClientRpc]
+	private void UpdateClients()
+	{
+		global::Mirror.PooledNetworkWriter writer = global::Mirror.NetworkWriterPool.GetWriter();
+		SendRPCInternal(typeof(global::Destructables), "UpdateClients", writer, 0, true);
+		global::Mirror.NetworkWriterPool.Recycle(writer);
+	}
+
+	private void MirrorProcessed()
+	{
+	}
+
+	private void Update()
+	{
+		// Once used, input is ignored, so a second press can't send another command from this
+		// client.
+		if (this.hasBeedUsed || !this.canInteract)
+		{
+			return;
+		}
+		if (global::UnityEngine.Input.GetButtonDown("Fire1"))
+		{
+			this.Interact();
+		}
+	}
+
+	private void OnTriggerEnter2D(global::UnityEngine.Collider2D other)
+	{
+		if (this.hasBeedUsed)
+		{
+			return;
+		}
+		this.canInteract = true;
+		this.onEnter.Invoke();
+	}
+
+	private void OnTriggerExit2D(global::UnityEngine.Collider2D other)
+	{
+		if (this.hasBeedUsed)
+		{
+			return;
+		}
+		this.canInteract = false;
+		this.onExit.Invoke();
+	}
+
+	/// <summary>
+	/// Runs on the server. It tells clients first, then disables the collider so no further trigger
+	/// enter or exit events fire for anyone.
+	/// </summary>
+	protected void UserCode_Interact()
+	{
+		this.UpdateClients();
+		Collider2D component = base.GetComponent<Collider2D>();
+		component.enabled = false;
+		// onExit is raised by hand because disabling the collider leaves canInteract and any
+		// enter-time feedback as they were.
+		this.onExit.Invoke();
+	}
+
+	protected static void InvokeUserCode_Interact(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("Command Interact called on client.");
+			return;
+		}
+		((Destructables)obj).UserCode_Interact();
+	}
+
+	/// <summary>
+	/// Runs on each client. hasBeedUsed is set here, not in the command, so every client's Update
+	/// and trigger handlers stop together.
+	/// </summary>
+	protected void UserCode_UpdateClients()
+	{
+		this.hasBeedUsed = true;
+		this.onInteract.Invoke();
+	}
+
+	protected static void InvokeUserCode_UpdateClients(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC UpdateClients called on server.");
+			return;
+		}
+		((Destructables)obj).UserCode_UpdateClients();
+	}
+
+	static Destructables()
+	{
+		RemoteCallHelper.RegisterCommandDelegate(typeof(global::Destructables), "Interact", new CmdDelegate(global::Destructables.InvokeUserCode_Interact), false);
+		RemoteCallHelper.RegisterRpcDelegate(typeof(global::Destructables), "UpdateClients", new CmdDelegate(global::Destructables.InvokeUserCode_UpdateClients));
+	}
+}
