@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ParalaxScroll : MonoBehaviour
 {
-    [SerializeField] private QuadScroller[] quadScrollers;
+    [SerializeField] private ParallaxEffect.QuadScroller[] quadScrollers;
     private Transform targetToFollow;
     private float xOrigin;
 
@@ -27,7 +27,7 @@ public class ParalaxScroll : MonoBehaviour
             // scrollSpeed is a percentage: 50 moves the texture 0.5 units per world unit.
             var xPos = (targetToFollow.position.x - xOrigin) * (scroller.scrollSpeed / 100);
             xPos += scroller.moveSpeed * Time.time * Time.deltaTime;
-            scroller.sourceRenderer.material.mainTextureOffset = new Vector2(xPos, 0);
+            scroller.SourceRenderer.material.mainTextureOffset = new Vector2(xPos, 0);
         }
     }
 }

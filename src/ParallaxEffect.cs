@@ -27,7 +27,7 @@ public class ParallaxEffect : MonoBehaviour
 	}
 
 	[Serializable]
-	private struct QuadScroller
+	public struct QuadScroller
 	{
 		public Renderer SourceRenderer;
 
