@@ -160,7 +160,7 @@ public class RuleTests
 	[Fact]
 	public void WalkingTurnsEitherPlayerWhilePlayerTwoStaysUpsideDown()
 	{
-		string output = Host.Play("click Start", "join", "join", "left 2:left", "right 2:right");
+		string output = Host.Play("click Start", "join", "join", "left 2:left", "right 2:right", "right 2:right");
 		Assert.Matches(@"frame 4: Player 1 \S+ \S+ left .*Player 2 \S+ \S+ left upside-down", output);
 		Assert.True(Host.Player(1).transform.localScale.x > 0f);
 		Assert.True(Host.Player(2).transform.localScale.x > 0f && Host.Player(2).transform.localScale.y < 0f);

@@ -30,7 +30,7 @@ public class Collider2D : Behaviour
 
 	public bool isTrigger;
 
-	/// <summary>Whether the box of centre and size comes closer than margin, or within it when margin is positive.</summary>
+	/// <summary>Whether this box and the other overlap; a positive margin counts touching, a negative one asks for that much overlap.</summary>
 	internal bool Meets(Vector2 centre, Vector2 size, float margin)
 	{
 		return Math.Abs(this.transform.position.x - centre.x) < (this.size.x + size.x) / 2f + margin
