@@ -69,12 +69,12 @@ public static class Program
 			{
 				Join();
 			}
-			else if (words[i] == "leave" && players.Count > 0)
+			else if (words[i].Substring(2 * client) == "leave" && players.Exists(p => p.id == client + 1))
 			{
-				PlayerController last = players[^1];
-				players.Remove(last);
-				last.gameObject.SendMessage("OnStopClient");
-				UnityEngine.Object.Destroy(last.gameObject);
+				PlayerController leaving = players.Find(p => p.id == client + 1);
+				players.Remove(leaving);
+				leaving.gameObject.SendMessage("OnStopClient");
+				UnityEngine.Object.Destroy(leaving.gameObject);
 			}
 			else if (keys.TryGetValue(words[i].Substring(2 * client), out (string name, float value) key))
 			{
@@ -95,13 +95,13 @@ public static class Program
 		{
 			Input.ofAll[pressed.Key] = pressed.Value;
 		}
-		for (int i = 0; i < players.Count; i++)
+		foreach (PlayerController player in players)
 		{
-			Input.ofObject[players[i].gameObject] = i < clients.Length ? clients[i] : new Dictionary<string, float>();
+			Input.ofObject[player.gameObject] = player.id == 1 || player.id == 2 ? clients[player.id - 1] : new Dictionary<string, float>();
 		}
 	}
 
-	/// <summary>A client joins: its player object at the next spawn point, started as Mirror starts it.</summary>
+	/// <summary>A client joins: its player object, started as Mirror starts it.</summary>
 	private static void Join()
 	{
 		GameObject player = new GameObject("Player " + (players.Count + 1));
@@ -116,6 +116,12 @@ public static class Program
 		controller.isLocalPlayer = true;
 		players.Add(controller);
 		player.SendMessage("OnStartClient");
+		if (controller.id > 0)
+		{
+			// The player takes its slot's name and spawn point.
+			player.name = "Player " + controller.id;
+			player.transform.position = spawnPoints[controller.id - 1].position;
+		}
 	}
 
 	private static string Screen(int frame)

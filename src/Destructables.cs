@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// A breakable object: any player in its trigger can press Fire1 to ask the server to break it,
-/// after which every client marks it used and stops reacting.
+/// A breakable object: a player in its trigger can press Fire1 on its own client to ask the server
+/// to break it, after which every client marks it used and stops reacting.
 /// </summary>
 public class Destructables : NetworkBehaviour
 {
@@ -67,7 +67,13 @@ public class Destructables : NetworkBehaviour
 		{
 			return;
 		}
-		this.canInteract = true;
+		// Only this client's own player sets the flag, so a remote player in the trigger lets no
+		// press through here.
+		PlayerController player = other.GetComponent<PlayerController>();
+		if (player != null && player.isLocalPlayer)
+		{
+			this.canInteract = true;
+		}
 		this.onEnter.Invoke();
 	}
 
@@ -77,22 +83,28 @@ public class Destructables : NetworkBehaviour
 		{
 			return;
 		}
-		this.canInteract = false;
+		PlayerController player = other.GetComponent<PlayerController>();
+		if (player != null && player.isLocalPlayer)
+		{
+			this.canInteract = false;
+		}
 		this.onExit.Invoke();
 	}
 
 	/// <summary>
-	/// Runs on the server. It tells clients first, then disables the collider so no further trigger
-	/// enter or exit events fire for anyone.
+	/// Runs on the server. A second command, sent before the first one's call reached its client,
+	/// finds the collider disabled and does nothing. It tells clients first, then disables the
+	/// collider so no further trigger enter or exit events fire on the server.
 	/// </summary>
 	protected void UserCode_Interact()
 	{
+		if (!base.GetComponent<Collider2D>().enabled)
+		{
+			return;
+		}
 		this.UpdateClients();
 		Collider2D component = base.GetComponent<Collider2D>();
 		component.enabled = false;
-		// onExit is raised by hand because disabling the collider leaves canInteract and any
-		// enter-time feedback as they were.
-		this.onExit.Invoke();
 	}
 
 	protected static void InvokeUserCode_Interact(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
@@ -107,12 +119,14 @@ public class Destructables : NetworkBehaviour
 
 	/// <summary>
 	/// Runs on each client. hasBeedUsed is set here, not in the command, so every client's Update
-	/// and trigger handlers stop together.
+	/// and trigger handlers stop together. onExit is raised by hand because the trigger handlers
+	/// ignore the exit from now on, which would leave any enter-time feedback as it was.
 	/// </summary>
 	protected void UserCode_UpdateClients()
 	{
 		this.hasBeedUsed = true;
 		this.onInteract.Invoke();
+		this.onExit.Invoke();
 	}
 
 	protected static void InvokeUserCode_UpdateClients(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)

@@ -27,7 +27,9 @@ public class Door : NetworkBehaviour
 		LevelManager levelManager = UnityEngine.Object.FindObjectOfType<LevelManager>();
 		levelManager.playersAtDoor++;
 		// The test is for exactly 2, so a third entry, giving 3, does not send the command again.
-		if (LevelManager.FindObjectOfType<LevelManager>().playersAtDoor == 2)
+		// Every client counts both players, so only the client whose own player gave the 2 sends it.
+		PlayerController player = other.GetComponent<PlayerController>();
+		if (LevelManager.FindObjectOfType<LevelManager>().playersAtDoor == 2 && player != null && player.isLocalPlayer)
 		{
 			this.Interact();
 		}

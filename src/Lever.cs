@@ -5,7 +5,8 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// A toggle: the server flips state and clients raise onEnable or onDisable to match.
+/// A toggle: the server flips state and sends it to clients, which raise onEnable or onDisable to
+/// match.
 /// </summary>
 public class Lever : NetworkBehaviour
 {
@@ -36,9 +37,10 @@ public class Lever : NetworkBehaviour
 	}
 
 	[ClientRpc]
-	private void UpdateClients()
+	private void UpdateClients(bool state)
 	{
 		global::Mirror.PooledNetworkWriter writer = global::Mirror.NetworkWriterPool.GetWriter();
+		writer.WriteBool(state);
 		SendRPCInternal(typeof(global::Lever), "UpdateClients", writer, 0, true);
 		global::Mirror.NetworkWriterPool.Recycle(writer);
 	}
@@ -57,17 +59,26 @@ public class Lever : NetworkBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Only this client's own player sets the flag, so a remote player in the trigger lets no
+	/// press through here.
+	/// </summary>
 	private void OnTriggerEnter2D(Collider2D other)
 	{
-		this.canInteract = true;
+		PlayerController player = other.GetComponent<PlayerController>();
+		if (player != null && player.isLocalPlayer)
+		{
+			this.canInteract = true;
+		}
 	}
 
-	/// <summary>
-	/// Any collider leaving clears the flag, even while another is still inside.
-	/// </summary>
 	private void OnTriggerExit2D(Collider2D other)
 	{
-		this.canInteract = false;
+		PlayerController player = other.GetComponent<PlayerController>();
+		if (player != null && player.isLocalPlayer)
+		{
+			this.canInteract = false;
+		}
 	}
 
 	private void MirrorProcessed()
@@ -75,13 +86,12 @@ public class Lever : NetworkBehaviour
 	}
 
 	/// <summary>
-	/// The flip happens only on the server; clients never get state itself, only the call that
-	/// reads it.
+	/// The flip happens only on the server, which sends the new state with the call.
 	/// </summary>
 	protected void UserCode_Interact()
 	{
 		this.state = !this.state;
-		this.UpdateClients();
+		this.UpdateClients(this.state);
 	}
 
 	protected static void InvokeUserCode_Interact(NetworkBehaviour obj, NetworkReader reader, NetworkConnectionToClient senderConnection)
@@ -95,11 +105,11 @@ public class Lever : NetworkBehaviour
 	}
 
 	/// <summary>
-	/// Reads this instance's own state field, which is changed only in the server-side command.
+	/// Reads the state the server sent, as this client's own state field is never flipped.
 	/// </summary>
-	protected void UserCode_UpdateClients()
+	protected void UserCode_UpdateClients(bool state)
 	{
-		if (this.state)
+		if (state)
 		{
 			this.onEnable.Invoke();
 			return;
@@ -114,7 +124,7 @@ public class Lever : NetworkBehaviour
 			Debug.LogError("RPC UpdateClients called on server.");
 			return;
 		}
-		((Lever)obj).UserCode_UpdateClients();
+		((Lever)obj).UserCode_UpdateClients(reader.ReadBool());
 	}
 
 	static Lever()

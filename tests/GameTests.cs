@@ -88,6 +88,7 @@ public class JobTests
 		Assert.Equal(-1f, second.GetComponent<Rigidbody2D>().gravityScale);
 		Assert.Equal(-1f, second.transform.localScale.y);
 		Assert.Equal(1f, Host.Player(1).GetComponent<Rigidbody2D>().gravityScale);
+		Assert.Equal("Player 1", Host.Player(1).GetComponent<Animator>().runtimeAnimatorController.name);
 	}
 
 	[Fact]

@@ -28,7 +28,7 @@ namespace Mirror
 				Debug.LogError("Command " + cmdName + " sent with no active client.");
 				return;
 			}
-			RemoteCallHelper.Invoke(invokeClass, cmdName, true, this);
+			RemoteCallHelper.Invoke(invokeClass, cmdName, true, this, writer);
 		}
 
 		protected void SendRPCInternal(Type invokeClass, string rpcName, PooledNetworkWriter writer, int channelId, bool includeOwner)
@@ -38,7 +38,7 @@ namespace Mirror
 				Debug.LogError("RPC " + rpcName + " sent with no active server.");
 				return;
 			}
-			RemoteCallHelper.Invoke(invokeClass, rpcName, false, this);
+			RemoteCallHelper.Invoke(invokeClass, rpcName, false, this, writer);
 		}
 	}
 
@@ -55,6 +55,12 @@ namespace Mirror
 
 	public class PooledNetworkWriter
 	{
+		internal readonly List<byte> bytes = new List<byte>();
+
+		public void WriteBool(bool value)
+		{
+			bytes.Add(value ? (byte)1 : (byte)0);
+		}
 	}
 
 	public static class NetworkWriterPool
@@ -68,12 +74,24 @@ namespace Mirror
 
 		public static void Recycle(PooledNetworkWriter writer)
 		{
+			writer.bytes.Clear();
 			pool.Push(writer);
 		}
 	}
 
 	public class NetworkReader
 	{
+		private readonly Queue<byte> bytes;
+
+		internal NetworkReader(IEnumerable<byte> bytes)
+		{
+			this.bytes = new Queue<byte>(bytes);
+		}
+
+		public bool ReadBool()
+		{
+			return bytes.Dequeue() != 0;
+		}
 	}
 
 	public class NetworkConnectionToClient
@@ -120,9 +138,9 @@ namespace Mirror.RemoteCalls
 			delegates[(invokeClass, rpcName, false)] = func;
 		}
 
-		internal static void Invoke(Type invokeClass, string name, bool command, NetworkBehaviour target)
+		internal static void Invoke(Type invokeClass, string name, bool command, NetworkBehaviour target, PooledNetworkWriter writer)
 		{
-			delegates[(invokeClass, name, command)](target, new NetworkReader(), null);
+			delegates[(invokeClass, name, command)](target, new NetworkReader(writer.bytes), null);
 		}
 	}
 }
