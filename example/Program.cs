@@ -69,9 +69,8 @@ public static class Program
 			{
 				Join();
 			}
-			else if (words[i].Substring(2 * client) == "leave" && players.Exists(p => p.id == client + 1))
+			else if (words[i].Substring(2 * client) == "leave" && players.Find(p => p.id == client + 1) is PlayerController leaving)
 			{
-				PlayerController leaving = players.Find(p => p.id == client + 1);
 				players.Remove(leaving);
 				leaving.gameObject.SendMessage("OnStopClient");
 				UnityEngine.Object.Destroy(leaving.gameObject);

@@ -98,12 +98,12 @@ public class Destructables : NetworkBehaviour
 	/// </summary>
 	protected void UserCode_Interact()
 	{
-		if (!base.GetComponent<Collider2D>().enabled)
+		Collider2D component = base.GetComponent<Collider2D>();
+		if (!component.enabled)
 		{
 			return;
 		}
 		this.UpdateClients();
-		Collider2D component = base.GetComponent<Collider2D>();
 		component.enabled = false;
 	}
 
