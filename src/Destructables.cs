@@ -19,7 +19,7 @@ public class Destructables : NetworkBehaviour
 	[UnityEngine.SerializeField]
 	private UnityEvent onInteract = new UnityEvent();
 
-	private bool hasBeedUsed;
+	private bool hasBeenUsed;
 
 	private bool canInteract;
 
@@ -51,7 +51,7 @@ public class Destructables : NetworkBehaviour
 	{
 		// Once used, input is ignored, so a second press can't send another command from this
 		// client.
-		if (this.hasBeedUsed || !this.canInteract)
+		if (this.hasBeenUsed || !this.canInteract)
 		{
 			return;
 		}
@@ -63,7 +63,7 @@ public class Destructables : NetworkBehaviour
 
 	private void OnTriggerEnter2D(global::UnityEngine.Collider2D other)
 	{
-		if (this.hasBeedUsed)
+		if (this.hasBeenUsed)
 		{
 			return;
 		}
@@ -79,7 +79,7 @@ public class Destructables : NetworkBehaviour
 
 	private void OnTriggerExit2D(global::UnityEngine.Collider2D other)
 	{
-		if (this.hasBeedUsed)
+		if (this.hasBeenUsed)
 		{
 			return;
 		}
@@ -118,13 +118,13 @@ public class Destructables : NetworkBehaviour
 	}
 
 	/// <summary>
-	/// Runs on each client. hasBeedUsed is set here, not in the command, so every client's Update
+	/// Runs on each client. hasBeenUsed is set here, not in the command, so every client's Update
 	/// and trigger handlers stop together. onExit is raised by hand because the trigger handlers
 	/// ignore the exit from now on, which would leave any enter-time feedback as it was.
 	/// </summary>
 	protected void UserCode_UpdateClients()
 	{
-		this.hasBeedUsed = true;
+		this.hasBeenUsed = true;
 		this.onInteract.Invoke();
 		this.onExit.Invoke();
 	}
