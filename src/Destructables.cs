@@ -55,13 +55,13 @@ public class Destructables : NetworkBehaviour
 		{
 			return;
 		}
-		if (global::UnityEngine.Input.GetButtonDown("Fire1"))
+		if (Input.GetButtonDown("Fire1"))
 		{
 			this.Interact();
 		}
 	}
 
-	private void OnTriggerEnter2D(global::UnityEngine.Collider2D other)
+	private void OnTriggerEnter2D(Collider2D other)
 	{
 		if (this.hasBeenUsed)
 		{
@@ -77,7 +77,7 @@ public class Destructables : NetworkBehaviour
 		this.onEnter.Invoke();
 	}
 
-	private void OnTriggerExit2D(global::UnityEngine.Collider2D other)
+	private void OnTriggerExit2D(Collider2D other)
 	{
 		if (this.hasBeenUsed)
 		{

@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public class Door : NetworkBehaviour
 {
-	[CommandAttribute(requiresAuthority = false)]
+	[Command(requiresAuthority = false)]
 	private void Interact()
 	{
 		global::Mirror.PooledNetworkWriter writer = global::Mirror.NetworkWriterPool.GetWriter();
@@ -22,7 +22,7 @@ public class Door : NetworkBehaviour
 	/// Every collider entering counts, not only players, so any other body in the trigger also
 	/// moves the count.
 	/// </summary>
-	private void OnTriggerEnter2D(global::UnityEngine.Collider2D other)
+	private void OnTriggerEnter2D(Collider2D other)
 	{
 		LevelManager levelManager = UnityEngine.Object.FindObjectOfType<LevelManager>();
 		levelManager.playersAtDoor++;
@@ -35,7 +35,7 @@ public class Door : NetworkBehaviour
 		}
 	}
 
-	private void OnTriggerExit2D(global::UnityEngine.Collider2D other)
+	private void OnTriggerExit2D(Collider2D other)
 	{
 		LevelManager levelManager = UnityEngine.Object.FindObjectOfType<LevelManager>();
 		// Decrements without a floor, so an exit with no matching enter leaves the count below

@@ -13,7 +13,7 @@ public class Lever : NetworkBehaviour
 	[SerializeField]
 	private UnityEvent onDisable = new UnityEvent();
 
-	[UnityEngine.SerializeField]
+	[SerializeField]
 	private UnityEvent onEnable = new UnityEvent();
 
 	/// <summary>

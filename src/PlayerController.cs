@@ -65,10 +65,7 @@ public class PlayerController : NetworkBehaviour
 			return;
 		}
 		// Touching the Danger layer sends the player back to spawn and keeps velocity as it was.
-		if (this.collider.IsTouchingLayers(LayerMask.GetMask(new string[]
-		{
-			"Danger"
-		})))
+		if (this.collider.IsTouchingLayers(LayerMask.GetMask("Danger")))
 		{
 			base.transform.position = this.playerInfo.spawnPoint.position;
 		}
@@ -76,20 +73,14 @@ public class PlayerController : NetworkBehaviour
 		// units, decides when the player has landed.
 		if (!this.canJump)
 		{
-			global::UnityEngine.RaycastHit2D raycastHit2D = default(global::UnityEngine.RaycastHit2D);
+			RaycastHit2D raycastHit2D = default;
 			if (this.playerInfo.ID == 1)
 			{
-				raycastHit2D = Physics2D.CircleCast(base.transform.position, 0.25f, Vector2.down, 0.55f, LayerMask.GetMask(new string[]
-				{
-					"Ground"
-				}));
+				raycastHit2D = Physics2D.CircleCast(base.transform.position, 0.25f, Vector2.down, 0.55f, LayerMask.GetMask("Ground"));
 			}
 			else if (this.playerInfo.ID == 2)
 			{
-				raycastHit2D = Physics2D.CircleCast(base.transform.position, 0.25f, Vector2.up, 0.55f, LayerMask.GetMask(new string[]
-				{
-					"Ground"
-				}));
+				raycastHit2D = Physics2D.CircleCast(base.transform.position, 0.25f, Vector2.up, 0.55f, LayerMask.GetMask("Ground"));
 			}
 			if (raycastHit2D.collider != null)
 			{
@@ -128,11 +119,11 @@ public class PlayerController : NetworkBehaviour
 			this.animator.SetBool("isFalling", false);
 			// Speed past 0.1 toward this player's gravity, as when walking off a ledge, counts as
 			// airborne, so slow drift doesn't block jumping.
-			if (this.playerInfo.ID == 1 && (double)this.rigidbody2D.velocity.y < -0.1)
+			if (this.playerInfo.ID == 1 && this.rigidbody2D.velocity.y < -0.1)
 			{
 				this.canJump = false;
 			}
-			else if (this.playerInfo.ID == 2 && (double)this.rigidbody2D.velocity.y > 0.1)
+			else if (this.playerInfo.ID == 2 && this.rigidbody2D.velocity.y > 0.1)
 			{
 				this.canJump = false;
 			}
