@@ -17,12 +17,12 @@ public class ParallaxEffect : MonoBehaviour
 	{
 		foreach (ParallaxEffect.QuadScroller quadScroller in this.quadScrollers)
 		{
-			float num = 0f;
-			num += this.targetToFollow.position.x * quadScroller.moveSpeed;
-			num += Time.time * quadScroller.scrollSpeed;
+			float offset = 0f;
+			offset += this.targetToFollow.position.x * quadScroller.moveSpeed;
+			offset += Time.time * quadScroller.scrollSpeed;
 			// Reading .material gives each renderer its own material instance, so other objects
 			// sharing it are untouched.
-			quadScroller.SourceRenderer.material.mainTextureOffset = new Vector2(num, 0f);
+			quadScroller.SourceRenderer.material.mainTextureOffset = new Vector2(offset, 0f);
 		}
 	}
 
