@@ -29,7 +29,7 @@ public class Door : NetworkBehaviour
 		// The test is for exactly 2, so a third entry, giving 3, does not send the command again.
 		// Every client counts both players, so only the client whose own player gave the 2 sends it.
 		PlayerController player = other.GetComponent<PlayerController>();
-		if (LevelManager.FindObjectOfType<LevelManager>().playersAtDoor == 2 && player != null && player.isLocalPlayer)
+		if (levelManager.playersAtDoor == 2 && player != null && player.isLocalPlayer)
 		{
 			this.Interact();
 		}
