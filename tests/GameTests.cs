@@ -42,7 +42,7 @@ internal static class Host
 	}
 }
 
-public class JobTests
+public class PlayTests
 {
 	[Fact]
 	public void StartButtonLoadsTheLevel()
